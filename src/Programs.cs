@@ -1,0 +1,9 @@
+namespace GalmeVel
+{
+    /// <summary>
+    /// One installed program as reported in a task result.
+    /// </summary>
+    class Programs
+    {
+    }
+}
