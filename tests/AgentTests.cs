@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
 using TerminalServicesManager;
 using Xunit;
 
@@ -80,6 +82,28 @@ namespace GalmeVel.Tests
 
             Assert.Equal("1", again.getConfig("database_version"));
             Assert.StartsWith("Upgrade Error: ", Messages(log, log.Source).Last());
+        }
+
+        [Fact]
+        public void ServiceStartInstallsDatabaseBesideProgram()
+        {
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalmeVel.db");
+            File.Delete(path);
+            ServiceBase service = new s();
+
+            typeof(ServiceBase).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(service, new object[] { new string[0] });
+
+            EventLog log = new EventLog("Application") { Source = "GalmeVel" };
+            string[] messages = Messages(log, "GalmeVel");
+            Assert.Equal("Installing Database", messages.First());
+            Assert.Equal("Upgrade Complete: 2", messages.Last());
+            DBConfig config = new DBConfig();
+            config.setEventLog(log);
+            config.Load(path);
+            Assert.Equal("2", config.getConfig("database_version"));
+            Assert.True(config.TableExists("tasks"));
+            Assert.True(config.TableExists("session_tasks"));
         }
 
         [Fact]
