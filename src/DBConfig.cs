@@ -237,13 +237,14 @@ namespace GalmeVel
                     try {
                         eventLog1.WriteEntry("Installing Database: " + version.ToString());
                         // GetMethod with no binding flags finds only public methods. A missing
-                        // step gives null, so Invoke throws, the error is logged, and the loop
-                        // still continues to the next version.
+                        // step gives null, so Invoke throws; the error is logged and rethrown, so
+                        // no later step runs and Load fails.
                         MethodInfo theMethod = this.GetType().GetMethod("UpgradeDatabase_" + version.ToString()); // dynamically load function
                         theMethod.Invoke(this, null);
                         eventLog1.WriteEntry("Upgrade Complete: " + version.ToString());
                     } catch (Exception e) {
                         eventLog1.WriteEntry("Upgrade Error: " + e.Message);
+                        throw;
                     }
                     version++;
                 }

@@ -78,7 +78,7 @@ namespace GalmeVel.Tests
 
             DBConfig again = new DBConfig();
             again.setEventLog(log);
-            again.Load(path);
+            Assert.Throws<TargetInvocationException>(() => again.Load(path));
 
             Assert.Equal("1", again.getConfig("database_version"));
             Assert.StartsWith("Upgrade Error: ", Messages(log, log.Source).Last());
