@@ -459,7 +459,7 @@ namespace GalmeVel
             // registered with the Service Control Manager under its own name.
             ServicesToRun = new ServiceBase[]
             {
-                new s()
+                new AgentService()
             };
             // Hands control to the Service Control Manager and returns only after every listed
             // service has stopped. Started from a console instead of by the Service Control

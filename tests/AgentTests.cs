@@ -89,7 +89,7 @@ namespace GalmeVel.Tests
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GalmeVel.db");
             File.Delete(path);
-            ServiceBase service = new s();
+            ServiceBase service = new AgentService();
 
             typeof(ServiceBase).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(service, new object[] { new string[0] });

@@ -8,11 +8,11 @@ namespace GalmeVel
     /// <summary>
     /// The agent's Windows service, registered as GalmeVel.
     /// </summary>
-    class s : ServiceBase
+    class AgentService : ServiceBase
     {
         private EventLog eventLog1;
 
-        public s()
+        public AgentService()
         {
             ServiceName = "GalmeVel";
             eventLog1 = new EventLog();
