@@ -25,10 +25,7 @@ namespace GalmeVel
         public void Load(string dbPath)
         {
             // load connection string
-            ConnectionString = string.Format("Data Source={0}", new object[]
-            {
-                dbPath
-            });
+            ConnectionString = string.Format("Data Source={0}", dbPath);
 
             // check if config table exists, and create it if required.
             if (!this.TableExists("config")) { InstallDatabase(); }
@@ -54,11 +51,11 @@ namespace GalmeVel
             // which makes Load try to install.
             try
             {
-                string text = "SELECT name FROM sqlite_master WHERE type='table' AND name= @tableName;";
+                string command = "SELECT name FROM sqlite_master WHERE type='table' AND name= @tableName;";
                 using (SQLiteConnection connection = new SQLiteConnection(ConnectionString))
                 {
                     connection.Open();
-                    using (SQLiteCommand sqliteCommand = new SQLiteCommand(text, connection))
+                    using (SQLiteCommand sqliteCommand = new SQLiteCommand(command, connection))
                     {
                         sqliteCommand.Parameters.Add(new SQLiteParameter("@tableName", TableName));
                         sqliteCommand.ExecuteNonQuery();
@@ -260,8 +257,7 @@ namespace GalmeVel
         public string getConfig(string name) {
             try
             {
-                var myName = (from row in db_configuration where row.name == name select row.value).Single();
-                return myName;
+                return (from row in db_configuration where row.name == name select row.value).Single();
             }
             catch (Exception) {
                 return "";
